@@ -1,0 +1,125 @@
+// Stand-in for SpeechLib, the COM interop of Windows' speech API (SAPI 5): only the members that
+// TextToWavLib calls, handing the speaking on to espeak-ng.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+
+namespace SpeechLib
+{
+    public enum SpeechVoiceSpeakFlags { SVSFlagsAsync }
+    public enum SpeechStreamFileMode { SSFMCreateForWrite }
+    public enum SpeechAudioFormatType { SAFT11kHz8BitMono }
+    public enum SpeechStreamSeekPositionType { SSSPTRelativeToStart }
+
+    public class SpObjectToken
+    {
+        internal string Name, File;
+        public string GetDescription(int locale) { return Name; }
+    }
+
+    public interface ISpeechObjectTokens
+    {
+        int Count { get; }
+        SpObjectToken Item(int index);
+    }
+
+    class SpObjectTokens : List<SpObjectToken>, ISpeechObjectTokens
+    {
+        public SpObjectToken Item(int index) { return this[index]; }
+    }
+
+    public class SpAudioFormat
+    {
+        public SpeechAudioFormatType Type;
+    }
+
+    // A stream holds a whole WAV file in 11 kHz 8-bit mono, the one format TextToWavLib asks for.
+    public abstract class SpStream
+    {
+        public SpAudioFormat Format { get; } = new SpAudioFormat();
+        internal Stream Data = new MemoryStream();
+    }
+
+    public class SpFileStream : SpStream
+    {
+        public void Open(string fileName, SpeechStreamFileMode mode, bool doEvents) { Data = File.Create(fileName); }
+        public void Close() { Data.Close(); }
+    }
+    public class SpFileStreamClass : SpFileStream { }
+
+    public class SpMemoryStream : SpStream
+    {
+        public void Seek(long offset, SpeechStreamSeekPositionType origin) { Data.Seek(offset, SeekOrigin.Begin); }
+        public object GetData() { return ((MemoryStream)Data).ToArray(); }
+    }
+    public class SpMemoryStreamClass : SpMemoryStream { }
+
+    public class SpVoice
+    {
+        public SpObjectToken Voice { get; set; }
+        public SpStream AudioOutputStream { get; set; }
+
+        // A token a line of `espeak-ng --voices` after its header: VoiceName describes it, File is what -v takes.
+        public ISpeechObjectTokens GetVoices(string requiredAttributes, string optionalAttributes)
+        {
+            SpObjectTokens voices = new SpObjectTokens();
+            string[] lines = Encoding.UTF8.GetString(Espeak("--voices", "")).Trim().Split('\n');
+            for (int i = 1; i < lines.Length; i++)
+            {
+                string[] columns = lines[i].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                voices.Add(new SpObjectToken { Name = columns[3], File = columns[4] });
+            }
+            return voices;
+        }
+
+        // Speaks at once, so WaitUntilDone has nothing to wait for. espeak-ng gives 22050 Hz 16-bit samples
+        // after 44 bytes; every other sample's high byte plus 128 makes 11025 Hz 8-bit.
+        public int Speak(string text, SpeechVoiceSpeakFlags flags)
+        {
+            byte[] wav = Espeak(Voice == null ? "--stdout" : "--stdout -v " + Voice.File, text);
+            MemoryStream samples = new MemoryStream();
+            for (int i = 45; i < wav.Length; i += 4)
+                samples.WriteByte((byte)(wav[i] + 128));
+            int size = (int)samples.Length;
+            BinaryWriter writer = new BinaryWriter(AudioOutputStream.Data);
+            writer.Write("RIFF".ToCharArray());
+            writer.Write(36 + size);
+            writer.Write("WAVEfmt ".ToCharArray());
+            writer.Write(16);
+            writer.Write((short)1); // PCM
+            writer.Write((short)1);
+            writer.Write(11025);
+            writer.Write(11025);
+            writer.Write((short)1);
+            writer.Write((short)8);
+            writer.Write("data".ToCharArray());
+            writer.Write(size);
+            writer.Write(samples.ToArray());
+            writer.Flush();
+            return 1;
+        }
+
+        public void WaitUntilDone(int msTimeout) { }
+
+        static byte[] Espeak(string arguments, string input)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("espeak-ng", arguments)
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
+            };
+            using (Process process = Process.Start(start))
+            {
+                byte[] text = Encoding.UTF8.GetBytes(input);
+                process.StandardInput.BaseStream.Write(text, 0, text.Length);
+                process.StandardInput.Close();
+                MemoryStream output = new MemoryStream();
+                process.StandardOutput.BaseStream.CopyTo(output);
+                process.WaitForExit();
+                return output.ToArray();
+            }
+        }
+    }
+    public class SpVoiceClass : SpVoice { }
+}
