@@ -8,12 +8,10 @@ class Program
         Converter converter = new Converter();
         if (args.Length == 0)
         {
-            foreach (String voice in converter.getInstalledVoices())
-                Console.WriteLine(voice);
+            Console.WriteLine(String.Join("\n", converter.getInstalledVoices()));
             return;
         }
-        String voiceName = args.Length > 2 ? args[2] : "";
-        converter.TextToWav(args[0], args[1], voiceName);
-        Console.WriteLine(converter.TextToWav(args[0], voiceName).Length + " bytes");
+        converter.TextToWav(args[0], args[1], args[2]);
+        Console.WriteLine(converter.TextToWav(args[0], args[2]).Length + " bytes");
     }
 }

@@ -113,7 +113,24 @@ namespace TextToWavLib
                 memStream.Seek(0, SpeechStreamSeekPositionType.SSSPTRelativeToStart);
                 vData = memStream.GetData();
 
-                fileData = (byte[])vData;
+                // GetData gives bare samples; a WAV header goes before them.
+                byte[] samples = (byte[])vData;
+                MemoryStream wav = new MemoryStream();
+                BinaryWriter writer = new BinaryWriter(wav);
+                writer.Write("RIFF".ToCharArray());
+                writer.Write(36 + samples.Length);
+                writer.Write("WAVEfmt ".ToCharArray());
+                writer.Write(16);
+                writer.Write((short)1); // PCM
+                writer.Write((short)1);
+                writer.Write(11025);
+                writer.Write(11025);
+                writer.Write((short)1);
+                writer.Write((short)8);
+                writer.Write("data".ToCharArray());
+                writer.Write(samples.Length);
+                writer.Write(samples);
+                fileData = wav.ToArray();
             }
             catch
             {

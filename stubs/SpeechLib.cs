@@ -1,5 +1,4 @@
-// Stand-in for SpeechLib, the COM interop of Windows' speech API (SAPI 5): only the members that
-// TextToWavLib calls, handing the speaking on to espeak-ng.
+// Stand-in for SpeechLib, SAPI 5's COM interop: the members TextToWavLib calls, speaking through espeak-ng.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -35,7 +34,7 @@ namespace SpeechLib
         public SpeechAudioFormatType Type;
     }
 
-    // A stream holds a whole WAV file in 11 kHz 8-bit mono, the one format TextToWavLib asks for.
+    // Streams hold 11 kHz 8-bit mono samples; a file stream puts a WAV header before them on closing.
     public abstract class SpStream
     {
         public SpAudioFormat Format { get; } = new SpAudioFormat();
@@ -44,8 +43,27 @@ namespace SpeechLib
 
     public class SpFileStream : SpStream
     {
-        public void Open(string fileName, SpeechStreamFileMode mode, bool doEvents) { Data = File.Create(fileName); }
-        public void Close() { Data.Close(); }
+        public void Open(string fileName, SpeechStreamFileMode mode, bool doEvents) { Data = File.Create(fileName); Data.Position = 44; }
+
+        public void Close()
+        {
+            int size = (int)Data.Length - 44;
+            BinaryWriter writer = new BinaryWriter(Data);
+            Data.Position = 0;
+            writer.Write("RIFF".ToCharArray());
+            writer.Write(36 + size);
+            writer.Write("WAVEfmt ".ToCharArray());
+            writer.Write(16);
+            writer.Write((short)1); // PCM
+            writer.Write((short)1);
+            writer.Write(11025);
+            writer.Write(11025);
+            writer.Write((short)1);
+            writer.Write((short)8);
+            writer.Write("data".ToCharArray());
+            writer.Write(size);
+            writer.Close();
+        }
     }
     public class SpFileStreamClass : SpFileStream { }
 
@@ -61,7 +79,7 @@ namespace SpeechLib
         public SpObjectToken Voice { get; set; }
         public SpStream AudioOutputStream { get; set; }
 
-        // A token a line of `espeak-ng --voices` after its header: VoiceName describes it, File is what -v takes.
+        // A token a line of `espeak-ng --voices`: VoiceName describes it, -v takes File.
         public ISpeechObjectTokens GetVoices(string requiredAttributes, string optionalAttributes)
         {
             SpObjectTokens voices = new SpObjectTokens();
@@ -74,30 +92,12 @@ namespace SpeechLib
             return voices;
         }
 
-        // Speaks at once, so WaitUntilDone has nothing to wait for. espeak-ng gives 22050 Hz 16-bit samples
-        // after 44 bytes; every other sample's high byte plus 128 makes 11025 Hz 8-bit.
+        // Speaks at once. Every other high byte + 128 of espeak-ng's 22050 Hz 16-bit samples is 11 kHz 8-bit.
         public int Speak(string text, SpeechVoiceSpeakFlags flags)
         {
             byte[] wav = Espeak(Voice == null ? "--stdout" : "--stdout -v " + Voice.File, text);
-            MemoryStream samples = new MemoryStream();
             for (int i = 45; i < wav.Length; i += 4)
-                samples.WriteByte((byte)(wav[i] + 128));
-            int size = (int)samples.Length;
-            BinaryWriter writer = new BinaryWriter(AudioOutputStream.Data);
-            writer.Write("RIFF".ToCharArray());
-            writer.Write(36 + size);
-            writer.Write("WAVEfmt ".ToCharArray());
-            writer.Write(16);
-            writer.Write((short)1); // PCM
-            writer.Write((short)1);
-            writer.Write(11025);
-            writer.Write(11025);
-            writer.Write((short)1);
-            writer.Write((short)8);
-            writer.Write("data".ToCharArray());
-            writer.Write(size);
-            writer.Write(samples.ToArray());
-            writer.Flush();
+                AudioOutputStream.Data.WriteByte((byte)(wav[i] + 128));
             return 1;
         }
 
