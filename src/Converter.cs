@@ -100,10 +100,9 @@ namespace TextToWavLib
 
                 SpeechLib.SpMemoryStream memStream = new SpeechLib.SpMemoryStreamClass();
                 memStream.Format.Type = SpeechAudioFormatType.SAFT11kHz8BitMono;
-                object vData = new object();
 
                 voice.AudioOutputStream = memStream;
-                int stuff = voice.Speak(inputText, SpFlags);
+                voice.Speak(inputText, SpFlags);
                 // Speak runs asynchronously here too; GetData must not be read until speaking has
                 // finished.
                 voice.WaitUntilDone(-1);
@@ -111,10 +110,9 @@ namespace TextToWavLib
                 // The stream position sits at the end after writing, so it is rewound before the
                 // data is read.
                 memStream.Seek(0, SpeechStreamSeekPositionType.SSSPTRelativeToStart);
-                vData = memStream.GetData();
 
                 // GetData gives bare samples; a WAV header goes before them.
-                byte[] samples = (byte[])vData;
+                byte[] samples = (byte[])memStream.GetData();
                 MemoryStream wav = new MemoryStream();
                 BinaryWriter writer = new BinaryWriter(wav);
                 writer.Write("RIFF".ToCharArray());
